@@ -218,7 +218,7 @@ public static class Level
             "button: " + (pc.btnFood.activeSelf ? pc.btnFood.GetComponentInChildren<Text>().text : "hidden"),
             $"GMHZ {(GMHZ_Show.Instance.panel.activeSelf ? "shown" : "hidden")}, FadeRed alpha {GameObject.Find("FadeRed").GetComponent<Image>().color.a:0.##}, "
                 + $"FadeDeath {(fadeDeath.enabled ? "on" : "off")} alpha {fadeDeath.color.a:0.##}",
-            "radar: " + string.Join(", ", pc.animals.Select((a, i) => (a == null ? "gone" : a.name + " " + a.GetComponent<Bot>()?.Health) + " " + Colour(dots[i].GetComponent<Image>().color))),
+            "radar: " + string.Join(", ", pc.animals.Select((a, i) => (a == null ? "gone" : (a.name + " " + a.GetComponent<Bot>()?.Health).Trim()) + " " + Colour(dots[i].GetComponent<Image>().color))),
             $"player {player.position} yaw {player.rotation.eulerAngles.y:0.#} velocity {player.GetComponent<Rigidbody>().velocity}, animator {pc.animator.lastTrigger}");
     }
 

@@ -437,6 +437,7 @@ public class PlayerController : MonoBehaviour
     public void PlayerFood()
     {
         animstate = 3;
+        eatf = eattimer;
 
         if (PTC.coltag == "Bot" || PTC.coltag == "food")
         {
