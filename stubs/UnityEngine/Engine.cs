@@ -56,7 +56,7 @@ namespace UnityEngine
         internal static void Call(MonoBehaviour script, string method, params object[] args)
         {
             script.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DoNotWrapExceptions)
-                ?.Invoke(script, args.Length == 0 ? null : args);
+                ?.Invoke(script, args);
         }
 
         internal static void Resume(IEnumerator routine)
