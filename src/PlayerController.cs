@@ -139,9 +139,9 @@ public class PlayerController : MonoBehaviour
             if (energyCurrent < 0)
                 energyCurrent = 0;
 
-            if (healthCurrent > 100)
+            if (healthCurrent > healthMax)
             {
-                healthCurrent = 100;
+                healthCurrent = healthMax;
             }
         }
     }
@@ -319,7 +319,7 @@ public class PlayerController : MonoBehaviour
         else
         if (PTC.coltag == "interactionQuest")
         {
-            btnFood.SetActive(true);
+            btnFood.SetActive(GameManager.Instance.playerInfo.LevelCurrent != 11 || currentWofs >= 4);
 
             if (GameManager.Instance.playerInfo.LevelCurrent == 10)
             {
@@ -516,7 +516,8 @@ public class PlayerController : MonoBehaviour
         }
         else if (PTC.coltag == "interactionQuest")
         {
-            // Levels 10 and 11 count the interaction without the zone and name check.
+            // Levels 10 and 11 count the interaction without the zone and name check; level 11
+            // only once four wolves are dead.
             if (GameManager.Instance.playerInfo.LevelCurrent == 10)
             {
                 gm.playerInfo.XP += 20;
@@ -526,6 +527,8 @@ public class PlayerController : MonoBehaviour
             else
             if (GameManager.Instance.playerInfo.LevelCurrent == 11)
             {
+                if (currentWofs < 4)
+                    return;
                 gm.playerInfo.XP += 20;
 
                 currentQuestItem++;
@@ -961,10 +964,10 @@ public class PlayerController : MonoBehaviour
 
         if (healthCurrent * 100 / healthMax <= 25)
         {
+            inHp.SetBool("LOW", hpCheck > healthCurrent);
+
             if (hpCheck > healthCurrent)
                 hpCheck = healthCurrent;
-
-            inHp.SetBool("LOW", hpCheck > healthCurrent);
         }
         else
         {

@@ -172,8 +172,14 @@ public class LevelTests
         Assert.Equal("button: Drink", Label("RIVERFOOD"));
         Assert.Equal("button: Collect", Label("Ball"));
         Assert.Equal("button: hidden", Label("Rabbit"));
+        Assert.Equal("button: hidden", Label("Trap"));
+        pc.PlayerFood();
+        Run("frames 1");
+        Assert.Equal((0, GameManager.GameState.GAME), (info.XP, GameManager.Instance.gameState));
         pc.currentWofs = 4;
         Assert.Equal("button: Save", Label("Trap"));
+        Run("PlayerFood", "frames 1");
+        Assert.Equal(GameManager.GameState.WIN, GameManager.Instance.gameState);
     }
 
     [Fact]
@@ -247,7 +253,10 @@ public class LevelTests
         pc.waterCurrent = 1;
         Run("frames 205");
         Assert.Equal((98, 0, 99, 0.98f, 0f), (pc.foodCurrent, pc.waterCurrent, pc.healthCurrent, pc.barFood.fillAmount, pc.barWater.fillAmount));
-        Assert.Equal((false, true), (pc.inFd.GetBool("LOW"), pc.inWt.GetBool("LOW")));
+        Assert.Equal((false, true, false), (pc.inFd.GetBool("LOW"), pc.inWt.GetBool("LOW"), pc.inHp.GetBool("LOW")));
+        pc.healthCurrent = 20;
+        Run("frames 1");
+        Assert.True(pc.inHp.GetBool("LOW"));
         Assert.True(GameObject.Find("FadeRed").GetComponent<UnityEngine.UI.Image>().color.a > 0.8f);
 
         pc.healthCurrent = 150;
