@@ -236,7 +236,7 @@ public class PlayerController : MonoBehaviour
                     TEXTMISS2.text = "Bacon lunch! Catch and eat 3 blocky pigs";
                     break;
                 case 5:
-                    TEXTMISS.text = TEXTMISS2.text = "Save a fox.\nHurry! The boar is threatening another fox. Why not to help?";
+                    TEXTMISS.text = "Save a fox.\nHurry! The boar is threatening another fox. Why not to help?";
                     TEXTMISS2.text = "Save a fox";
                     break;
                 case 6:
@@ -244,7 +244,7 @@ public class PlayerController : MonoBehaviour
                     TEXTMISS2.text = "Kill tourist";
                     break;
                 case 7:
-                    TEXTMISS.text = TEXTMISS2.text = "Find a ball.\nFoxes are very playful animals, do you know it? Find a ball.";
+                    TEXTMISS.text = "Find a ball.\nFoxes are very playful animals, do you know it? Find a ball.";
                     TEXTMISS2.text = "Find a ball";
                     break;
                 case 8:
@@ -860,10 +860,8 @@ public class PlayerController : MonoBehaviour
     #region
     public void WINWIN()
     {
-        gm.playerInfo.XP = GetXP();
         SoundPlay("event");
         GameObject.Find("GameMenu").SetActive(false);
-        gm.playerInfo.XP = GetXP();
         gm.Win();
     }
     #endregion
