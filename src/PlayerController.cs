@@ -454,11 +454,7 @@ public class PlayerController : MonoBehaviour
             healthCurrent += 8;
             energyCurrent += 3;
             // WheatField objects are not destroyed and give no XP, so they can be eaten again.
-            if (PTC.colobj.name.Contains("WheatField"))
-            {
-
-            }
-            else
+            if (!PTC.colobj.name.Contains("WheatField"))
             {
                 gm.playerInfo.XP += 20;
                 Destroy(PTC.colobj);
@@ -737,12 +733,7 @@ public class PlayerController : MonoBehaviour
         // The integer percent of energy / 20 is added to the base speed taken in Awake. For
         // example, 50 of 100 energy gives 50 / 20 = +2.5, and full energy gives +5.
         runSpeed = (energyCurrent * 100 / energyMax) / 20f + maxspeed;
-        if (gm.JoyPos.x < 0)
-        {
-            RotatePlayer();
-        }
-        else
-             if (gm.JoyPos.x > 0)
+        if (gm.JoyPos.x != 0)
         {
             RotatePlayer();
         }
