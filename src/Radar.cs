@@ -22,8 +22,8 @@ public class Radar : MonoBehaviour
 
     private void Update()
     {
-        a = pltr.transform.rotation.eulerAngles.y;
-        transform.rotation = Quaternion.Euler(0, 0, a);
+        yaw = pltr.rotation.eulerAngles.y;
+        transform.rotation = Quaternion.Euler(0, 0, yaw);
 
         // Every dot is first made transparent, so dots for destroyed or distant animals vanish.
         for (int i = 0; i < gr.Length; i++)
@@ -65,12 +65,11 @@ public class Radar : MonoBehaviour
                     {
                         gr[i].GetComponent<Image>().color = calpha;
                     }
-                    a = pltr.rotation.eulerAngles.y;
                     // The world x/z offset is used unscaled as the dot's local position.
                     gr[i].transform.localPosition = new Vector3(d.x, d.z, 0);
                 }
         }
     }
 
-    float x, y, a;
+    float x, y, yaw;
 }
