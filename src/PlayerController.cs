@@ -653,10 +653,10 @@ public class PlayerController : MonoBehaviour
         // The z scale of trForward is flattened to 0.01 for one frame each second and restored on
         // the next frame.
         trForward.localScale = trforlocalscale;
-        trft += Time.deltaTime;
-        if (trft > 1)
+        trForwardTimer += Time.deltaTime;
+        if (trForwardTimer > 1)
         {
-            trft = 0;
+            trForwardTimer = 0;
             trForward.localScale = new Vector3(trforlocalscale.x, trforlocalscale.y, 0.01f);
         }
         // The level-up threshold grows by 200 per level: PLEVEL 1 needs more than 400 XP, PLEVEL 2
@@ -701,10 +701,10 @@ public class PlayerController : MonoBehaviour
 
         // Every 4 seconds food drops by 2 and water by 1; an empty stat costs 1 health per tick.
         // For example, foodMax 100 runs out after 200 seconds.
-        t += Time.deltaTime;
-        if (t > 4)
+        statsTimer += Time.deltaTime;
+        if (statsTimer > 4)
         {
-            t = 0;
+            statsTimer = 0;
             foodCurrent -= 2;
             if (foodCurrent <= 0)
             {
@@ -748,13 +748,13 @@ public class PlayerController : MonoBehaviour
 
         // Time.deltaTime inside FixedUpdate is the fixed step. Standing still regains 2 energy
         // every 0.15 s; pushing forward past 0.5 costs 1 energy per second.
-        tenergy += Time.deltaTime;
+        energyTimer += Time.deltaTime;
 
         if (gm.JoyPos.y == 0 && gm.JoyPos.x == 0)
         {
-            if (tenergy > 0.15f)
+            if (energyTimer > 0.15f)
             {
-                tenergy = 0;
+                energyTimer = 0;
                 energyCurrent += 2;
                 if (energyCurrent >= energyMax)
                 {
@@ -764,9 +764,9 @@ public class PlayerController : MonoBehaviour
         }
         else if (gm.JoyPos.y > 0.5f)
         {
-            if (tenergy > 1f)
+            if (energyTimer > 1f)
             {
-                tenergy = 0;
+                energyTimer = 0;
                 energyCurrent -= 1;
                 if (energyCurrent <= 0)
                 {
@@ -945,7 +945,7 @@ public class PlayerController : MonoBehaviour
     }
 
     #endregion
-    private float t, trft, oot;
+    private float statsTimer, trForwardTimer, oot;
     int hpCheck;
 
     private void Update()
@@ -1030,7 +1030,7 @@ public class PlayerController : MonoBehaviour
     float eattimer, eatf;
     float attacktimer, attackf, attackfBack;
     Rigidbody rbpl;
-    float tenergy;
+    float energyTimer;
     bool swimbool;
 
 
