@@ -33,7 +33,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job1_StartLevel()
+    public void StartLevel()
     {
         PlayerPrefs.SetInt("XP", 120);
         Level.Load(1, 0);
@@ -50,7 +50,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job2_MoveAndTurn()
+    public void MoveAndTurn()
     {
         Level.Load(1, 1);
         Run("axis 0 1", "frames 51");
@@ -63,7 +63,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job2_NoMovingWhileAttacking_StandingRegainsEnergy()
+    public void NoMovingWhileAttacking_StandingRegainsEnergy()
     {
         Level.Load(1, 1);
         Run("PlayerAttack", "axis 0 1", "frames 20");
@@ -73,7 +73,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job3_Sprint()
+    public void Sprint()
     {
         Level.Load(1, 1);
         Run("PlayerRun", "axis 0 1", "frames 2");
@@ -83,7 +83,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job4_Heal()
+    public void Heal()
     {
         Level.Load(1, 1);
         pc.healthCurrent = 20;
@@ -111,7 +111,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job5_Attack()
+    public void Attack()
     {
         Level.Load(1, 1);
         var output = Run("Front OnTriggerStay Deer", "PlayerAttack");
@@ -121,7 +121,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job5_AttackOnNothingCostsEnergy()
+    public void AttackOnNothingCostsEnergy()
     {
         Level.Load(1, 1);
         Assert.DoesNotContain("sound", Run("PlayerAttack"));
@@ -129,7 +129,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job6_Swipe()
+    public void Swipe()
     {
         Level.Load(1, 1);
         Run("Front OnTriggerStay Deer", "SpellSwipe");
@@ -137,7 +137,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job6_BotKilledBySwipeCountedOnce()
+    public void BotKilledBySwipeCountedOnce()
     {
         Level.Load(2, 0);
         Run("Front OnTriggerStay Rabbit", "SpellSwipe", "frames 10");
@@ -146,7 +146,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job7_BackAttack()
+    public void BackAttack()
     {
         Level.Load(1, 1);
         Run("Back OnTriggerStay Deer", "SpellBeckAttack");
@@ -154,7 +154,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job8_Jump()
+    public void Jump()
     {
         Level.Load(1, 1);
         Assert.Contains("sound horse_jump", Run("PlayerJump"));
@@ -164,7 +164,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job9_ActionButton()
+    public void ActionButton()
     {
         Level.Load(11, 0);
         string Label(string thing) => Run("Front OnTriggerStay " + thing, "frames 1", "show").Split('\n').First(l => l.StartsWith("button"));
@@ -183,7 +183,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job9_TriggerIgnoresAllyNeutralUntaggedLayer12_ClearsOnExit()
+    public void TriggerIgnoresAllyNeutralUntaggedLayer12_ClearsOnExit()
     {
         Level.Load(1, 1);
         Run("Front OnTriggerStay AppleFOOD", "Front OnTriggerStay Ally", "Front OnTriggerStay Neutral", "Front OnTriggerStay Rock", "Front OnTriggerStay Ground");
@@ -193,7 +193,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job10_EatFood()
+    public void EatFood()
     {
         Level.Load(1, 1);
         pc.foodCurrent = 50;
@@ -205,7 +205,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job10_KilledBotAndWheatField()
+    public void KilledBotAndWheatField()
     {
         Level.Load(1, 1);
         Assert.Contains("hidden", Run("Front OnTriggerStay Rabbit", "frames 1", "PlayerFood"));
@@ -217,7 +217,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job10_Drink()
+    public void Drink()
     {
         Level.Load(1, 1);
         Run("Front OnTriggerStay RIVERFOOD", "frames 1", "PlayerFood");
@@ -232,7 +232,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job10_QuestItemsOnlyInMissionZone()
+    public void QuestItemsOnlyInMissionZone()
     {
         Level.Load(9, 0);
         Run("Front OnTriggerStay Stick1", "frames 1", "PlayerFood");
@@ -247,7 +247,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job11_SurvivalStats()
+    public void SurvivalStats()
     {
         Level.Load(1, 1);
         pc.waterCurrent = 1;
@@ -265,7 +265,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job12_LevelUp()
+    public void LevelUp()
     {
         Level.Load(0, 1);
         pc.SetXP(401);
@@ -283,7 +283,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job13_DeathAndRespawn()
+    public void DeathAndRespawn()
     {
         Level.Load(1, 1);
         Run("axis 0 1", "frames 20", "axis 0 0");
@@ -296,7 +296,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job13_DeathInMissionModeIsALoss()
+    public void DeathInMissionModeIsALoss()
     {
         Level.Load(1, 0);
         pc.SetXP(50);
@@ -306,7 +306,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job14_Missions()
+    public void Missions()
     {
         Level.Load(4, 0);
         Run("Front OnTriggerStay Pig", "PlayerAttack", "frames 41", "Front OnTriggerStay Pig2", "PlayerAttack", "frames 41");
@@ -317,7 +317,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job15_Radar()
+    public void Radar()
     {
         Level.Load(1, 1);
         var radar = Run("show");
@@ -329,7 +329,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job16_Animations()
+    public void Animations()
     {
         Level.Load(1, 1);
         Assert.Equal("Idle", pc.animator.lastTrigger);
@@ -342,7 +342,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job17_ProgressKeptBetweenRuns()
+    public void ProgressKeptBetweenRuns()
     {
         Level.Load(1, 0);
         pc.SetXP(300);
@@ -353,7 +353,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job18_TestBreed()
+    public void TestBreed()
     {
         Level.Load(1, 1);
         Run("TestBreed");
